@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace DoCLite.Models
+{
+    public abstract class ICloudMonitor
+    {
+        public abstract AllInstances AllInstanceInfo();
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Configuration;
+using System.Web;
+using System.Web.Configuration;
+using System.Web.Mvc;
+
+namespace DoCLite.Models
+{
+    /// <summary>
+    /// Builds the view data for launching a benchmark machine: the memory and core choices and the
+    /// start-up script.
+    /// </summary>
+    public class LaunchInfo
+    {
+        public AmazonEC2Monitor instanceInfo;
+        public List<SelectListItem> lstMemory = new List<SelectListItem>();
+        public List<SelectListItem> lstCpu = new List<SelectListItem>();
+        public string memory;
+        public string cpu;
+        public string userData;
+        public LaunchInfo()
+        {
+            instanceInfo = new AmazonEC2Monitor();
+            // create lists of the benchmark simulation type and number of processors to benchmark 
+            memory = WebConfigurationManager.AppSettings["Memory"];
+            cpu = WebConfigurationManager.AppSettings["Cpu"];
+            // This config value is overwritten below by the script built in code.
+            userData = WebConfigurationManager.AppSettings["UserData"];
+
+            System.Configuration.Configuration rootWebConfig1 = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
+            string ftpServer = rootWebConfig1.AppSettings.Settings["FTPServer"].Value;
+            string ftpUsername = rootWebConfig1.AppSettings.Settings["FtpUser"].Value;
+            string ftpPassword = rootWebConfig1.AppSettings.Settings["FtpPassword"].Value;
+
+            // Paths for running the script from the FTP server
+            string ftpFullAddress = "ftp://" + ftpUsername + ":" + ftpPassword + "@" + ftpServer;
+            userData = "#!/bin/bash -ex \r\n";
+            // Copies all script output into a log file, the system logger and the console, so a
+            // failed boot can be traced.
+            userData += "exec > >(tee /var/log/user-data.log|logger -t user-data -s 2>/dev/console) 2>&1 \r\n";
+            userData += "sudo wget " + ftpFullAddress + "/Scripts/RunBenchmark.py -o /dev/null \r\n";
+            // VM, Memory and CPU are literal placeholder words in the script text.
+            userData += "python /./RunBenchmark.py VM Memory CPU ftp://" + ftpServer + " '" + ftpUsername + ":" + ftpPassword + "' \r\n";
+            // Only literal backslash-r-backslash-n sequences are replaced; the real CRLFs added
+            // above are left as they are.
+            userData = userData.Replace("\\r\\n", System.Environment.NewLine );
+            // radio buttons
+            SelectListItem item = new SelectListItem();
+            SelectListItem item1 = new SelectListItem();
+            SelectListItem item2 = new SelectListItem();
+            item.Text = "100 Mb";
+            item.Value = "100";
+            item1.Text = "500 Mb";
+            item1.Value = "500";
+            item2.Text = "1000 Mb";
+            item2.Value = "1000";
+            // If the config value matches none of the options, no item is preselected.
+            if (memory.Equals("100")) { item.Selected = true; }
+            else if (memory.Equals("500")) { item1.Selected = true; }
+            else if (memory.Equals("1000")) { item2.Selected = true; }
+            lstMemory.Add(item);
+            lstMemory.Add(item1);
+            lstMemory.Add(item2);
+
+            SelectListItem item3 = new SelectListItem();
+            SelectListItem item4 = new SelectListItem();
+            item3.Text = "One Core";
+            item3.Value = "One";
+            item4.Text = "All Cores";
+            item4.Value = "All";
+            // Throws if the Cpu setting is missing, because Equals is called on null.
+            if (cpu.Equals("One")) { item3.Selected = true; }
+            else if (cpu.Equals("All")) { item4.Selected = true; }
+            lstCpu.Add(item3);
+            lstCpu.Add(item4);
+
+
+        }
+
+        /// <summary>
+        /// Returns an instance with Memory converted to a whole number of MiB and vCPU rewritten as
+        /// a core range.
+        /// </summary>
+        public InstanceDetails getInstance(string type)
+        {
+            InstanceDetails instance = instanceInfo.returnInstanceInfo(type);
+
+
+            instance.Memory = Utility.GiBtoMb(instance.Memory);
+            //we want the processors to be labeled 0 - (n-1) 
+            int cores = int.Parse(instance.vCPU);
+            int LastCore = cores - 1;
+            instance.vCPU = "0-" + LastCore.ToString();
+            return instance;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using Amazon;
+using Amazon.Runtime;
+using System;
+using System.Configuration;
+using System.Text;
+using System.Web;
+using System.Web.Configuration;
+
+namespace DoCLite.Models
+{
+    public class Utility
+    {
+        
+        public static string EncodeToBase64(string str)
+        {
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(str);
+            string base64 = Convert.ToBase64String(bytes);
+            return base64;
+        }
+        /// <summary>
+        /// Converts a decimal-GB figure to MiB and rounds up. For example, 1 gives 1e9 / 1048576 =
+        /// 953.67, which rounds up to 954. A value above int range throws.
+        /// </summary>
+        public static string GiBtoMb(string val)
+        {
+            Decimal val2 = Decimal.Parse(val);
+            Decimal multiplier = new Decimal(1000);
+            Decimal result = (val2 * multiplier * multiplier * multiplier);
+            Decimal mult2 = new Decimal(1024);
+            Decimal result2 = result / (mult2*mult2);
+            return (int.Parse(Math.Ceiling(result2).ToString())).ToString();
+        }
+        /// <summary>
+        /// Reads the keys from the root Web.config on every call; a missing key throws.
+        /// </summary>
+        public static AWSCredentials getCredentials()
+        {
+            System.Configuration.Configuration rootWebConfig1 =
+        System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
+            string accessKey = rootWebConfig1.AppSettings.Settings["AccessKey"].Value;
+            string secretKey = rootWebConfig1.AppSettings.Settings["SecretKey"].Value;
+            AWSCredentials credentials = new BasicAWSCredentials(accessKey, secretKey);
+            return credentials;
+
+        }
+    }
+}
