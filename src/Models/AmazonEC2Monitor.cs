@@ -25,13 +25,13 @@ namespace DoCLite.Models
         public static bool hybrid=false;
 
         string applicationPath = HttpContext.Current.Server.MapPath("~");
-        static string pathLightSeq100 = "\\App_Data\\Benchmarks\\Light\\LMbench\\Seq\\100Mb";
-        static string pathLightSeq500 = "\\App_Data\\Benchmarks\\Light\\LMbench\\Seq\\500Mb";
-        static string pathLightSeq1000 = "\\App_Data\\Benchmarks\\Light\\LMbench\\Seq\\1000Mb";
-        static string pathLightParr100 = "\\App_Data\\Benchmarks\\Light\\LMbench\\Parr\\100Mb";
-        static string pathLightParr500 = "\\App_Data\\Benchmarks\\Light\\LMbench\\Parr\\500Mb";
-        static string pathLightParr1000 = "\\App_Data\\Benchmarks\\Light\\LMbench\\Parr\\1000Mb";
-        static string pathHeavy = "\\App_Data\\Benchmarks\\\\Heavy\\LMbench";
+        static string pathLightSeq100 = "/App_Data/Benchmarks/Light/LMbench/Seq/100Mb";
+        static string pathLightSeq500 = "/App_Data/Benchmarks/Light/LMbench/Seq/500Mb";
+        static string pathLightSeq1000 = "/App_Data/Benchmarks/Light/LMbench/Seq/1000Mb";
+        static string pathLightParr100 = "/App_Data/Benchmarks/Light/LMbench/Parr/100Mb";
+        static string pathLightParr500 = "/App_Data/Benchmarks/Light/LMbench/Parr/500Mb";
+        static string pathLightParr1000 = "/App_Data/Benchmarks/Light/LMbench/Parr/1000Mb";
+        static string pathHeavy = "/App_Data/Benchmarks/Heavy/LMbench";
 
         /* Initalising monitor and looking for benchmark results.*/
         public AmazonEC2Monitor()
@@ -132,7 +132,7 @@ namespace DoCLite.Models
             foreach (string t in filePaths)
             {
 
-                string fileName = (t.Substring(t.LastIndexOf("\\") + 1)).Replace(".txt", "");
+                string fileName = Path.GetFileName(t).Replace(".txt", "");
 
                 NewInstance searchResult = newInstances.Find(x => x.InstanceType.Equals(fileName));
                 if (searchResult != null)

@@ -403,10 +403,9 @@ namespace DoCLite.Models
                     // cut short.
                     dirEntry = dirEntry.Substring(dirEntry.LastIndexOf(' ')).Trim(); //keep only the filename from the list
 
-                    // Maps "/Benchmarks/.../100Mb/" to "\Benchmarks\...\100Mb\" under App_Data, so
-                    // the folder path ends with a separator and the file name can be appended
-                    // directly.
-                    string localFolder = localPath + "\\\\App_Data" + specificPath.Replace("/", "\\");
+                    // Maps "/Benchmarks/.../100Mb/" to the same folder under App_Data, so the folder
+                    // path ends with a separator and the file name can be appended directly.
+                    string localFolder = localPath + "/App_Data" + specificPath;
                     string localFile = localFolder + dirEntry;
                     if (!IsInsideFolder(localFile, localFolder))
                     {
