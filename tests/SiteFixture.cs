@@ -31,9 +31,7 @@ namespace DoCLite.Tests
                 repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             Site = Path.Combine(Root, "site");
             FtpRoot = Path.Combine(Root, "run", "ftp");
-            foreach (string name in new[] { "Web.config", "Global.asax" })
-                CopyTree(Path.Combine(repo, "src", name), Path.Combine(Site, name));
-            foreach (string name in new[] { "Views", "App_Data", "bin" })
+            foreach (string name in new[] { "Web.config", "Global.asax", "Views", "App_Data", "bin" })
                 CopyTree(Path.Combine(repo, "src", name), Path.Combine(Site, name));
             int ftpPort = FreePort();
             string config = Path.Combine(Site, "Web.config");
