@@ -53,11 +53,16 @@ namespace DoCLite.Tests
         [Fact]
         public void PullFetchesResultsFromFtpIntoAppData()
         {
-            string[] folders = { "Seq/1000Mb/t2.medium.txt", "Parr/1000Mb/c4.large.txt" };
+            /* a listing longer than one network read, and a subdirectory that cannot be downloaded */
+            string[] folders = new[] { "Seq/1000Mb/t2.medium.txt", "Parr/1000Mb/c4.large.txt" }
+                .Concat(Enumerable.Range(1, 60).Select(i => "Seq/500Mb/unknown-type-" + i + ".txt")).ToArray();
             foreach (string file in folders)
                 LmBenchFile.Write(Path.Combine(site.FtpRoot, "Benchmarks/Light/LMbench", file), "x", 1);
+            string subdirectory = Path.Combine(site.FtpRoot, "Benchmarks/Light/LMbench/Seq/100Mb/pending");
+            Directory.CreateDirectory(subdirectory);
             var client = SiteClient.LoggedIn(site);
             Assert.Equal("/Home", Request(client, "pull", "Sequential", "100").Location);
+            Assert.True(Directory.Exists(subdirectory));
             foreach (string file in folders)
             {
                 Assert.False(File.Exists(Path.Combine(site.FtpRoot, "Benchmarks/Light/LMbench", file)));

@@ -48,7 +48,7 @@ namespace DoCLite.Tests
             Assert.Contains("name=\"Memory\" value=\"500\"  />", page);
             Assert.Contains("name=\"Cpu\" value=\"All\" checked", page);
             Assert.Contains("name=\"Cpu\" value=\"One\"  />", page);
-            Assert.Matches("<textarea name=\"userData\"[^>]*>#!/bin/bash", page);
+            Assert.Matches("<textarea name=\"userData\"[^>]*>#!/bin/bash -e \nexec ", page);
         }
 
         [Fact]
@@ -70,6 +70,7 @@ namespace DoCLite.Tests
                 Assert.Equal("default", instance.SecurityGroups.Single().GroupName);
                 var attribute = ec2.DescribeInstanceAttribute(new DescribeInstanceAttributeRequest(instance.InstanceId, InstanceAttributeName.UserData));
                 string script = Encoding.UTF8.GetString(Convert.FromBase64String(attribute.InstanceAttribute.UserData));
+                Assert.StartsWith("#!/bin/bash -e \n", script);
                 Assert.Contains("python /./RunBenchmark.py " + want[1] + " ftp://localhost:", script);
             }
             var page = client.Get("/Instances").Body;

@@ -51,13 +51,17 @@ namespace DoCLite.Tests
                     r.int64Bitwise, r.int64Modulus, r.floatAddition, r.floatDiv, r.doubleAddition, r.doubledDiv,
                     r.lat_pipe, r.lat_TCPConnect, r.band_Pipe, r.band_MemoryReRead, r.band_Mem_read, r.band_Mem_write });
             Assert.Equal(new[] { 2f, 8f, 2.4f }, new[] { r.vm_Cores, r.vm_Memory, r.vm_CpuClockSpeed });
+
+            string shortFile = ResultFile("short", 1);
+            File.WriteAllLines(shortFile, File.ReadAllLines(shortFile).Take(50));
+            Assert.Throws<ArgumentOutOfRangeException>(() => new AmazonVm("short", 1, 1, 1, "").ReadLmBenchResults(shortFile));
         }
 
         /* Machine a is twice as fast as b on every benchmark; b has 16 cores to a's one, which
            counts only in parallel runs. Weights: process 1, communication 2, computation 3. */
         [Theory]
         [InlineData(true, -20f, -67f, "a")]
-        [InlineData(false, -17f, 12f, "b")]
+        [InlineData(false, -22.0625f, -69f, "a")]
         public void NormalizeThenWeightsThenGroupSumsGiveTheRanking(bool seq, float totalA, float totalB, string first)
         {
             var a = Vm("a", 1, 8, 2, 1);
@@ -67,11 +71,11 @@ namespace DoCLite.Tests
 
             bench.Normalize();
             Assert.Equal(new[] { 0.5f, 1f, 1f, 0.5f }, new[] { a.results.NullCall, b.results.NullCall, a.results.band_Pipe, b.results.band_Pipe });
-            Assert.Equal(new[] { 0.5f, 0.5f }, new[] { b.results.vm_Memory, b.results.vm_CpuClockSpeed });
+            Assert.Equal(new[] { 0.5f, 0.5f, 0.0625f }, new[] { b.results.vm_Memory, b.results.vm_CpuClockSpeed, a.results.vm_Cores });
 
             bench.ApplyWeights(seq, 1, 2, 3);
             Assert.Equal(new[] { -0.5f, -1.5f, -1f, 2f }, new[] { a.results.NullCall, a.results.intBitwise, a.results.lat_pipe, a.results.band_Pipe });
-            Assert.Equal(seq ? new[] { 0.5f, 16f } : new[] { -0.5f, 80f }, new[] { b.results.vm_Memory, b.results.vm_Cores });
+            Assert.Equal(seq ? new[] { 0.5f, 1f } : new[] { -0.5f, -1f }, new[] { b.results.vm_Memory, b.results.vm_Cores });
 
             bench.AddGroupAttributes(seq);
             Assert.Equal(totalA, a.totalAttributes, 3);

@@ -103,7 +103,7 @@ namespace DoCLite.BenchmarkController
                         // PROCESS MULTIPLIERS
                         s.results.vm_CpuClockSpeed = s.results.vm_CpuClockSpeed * weight;
                         s.results.vm_Memory = s.results.vm_Memory * weight;
-                        s.results.vm_Cores = s.results.vm_Cores * 5;
+                        s.results.vm_Cores = s.results.vm_Cores * weight;
                     }
                 }
                 else if (group.Equals("computation"))
@@ -243,7 +243,7 @@ namespace DoCLite.BenchmarkController
                                         r.floatAddition + r.floatDiv + r.floatMutipli +
                                         r.doubleAddition + r.doubledDiv + r.doubleMultip);
 
-                Console.WriteLine("int64Bitwise\t" + r.int64Bitwise);
+                Console.WriteLine("intBitwise\t" + r.intBitwise);
                 Console.WriteLine("intAddition\t" + r.intAddition);
                 Console.WriteLine("intMultip\t" + r.intMultip);
                 Console.WriteLine("intDiv\t" + r.intDiv);
@@ -396,6 +396,7 @@ namespace DoCLite.BenchmarkController
                 s.results.RandomMemory = s.results.RandomMemory / max_RandomMemory;
                 s.results.vm_Memory = s.results.vm_Memory / max_Memory;
                 s.results.vm_CpuClockSpeed = s.results.vm_CpuClockSpeed / max_CpuSpeed;
+                s.results.vm_Cores = s.results.vm_Cores / max_Cores;
 
                 // OPERATIONS
                 s.results.intBitwise = s.results.intBitwise / max_intBitwise;

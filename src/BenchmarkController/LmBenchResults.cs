@@ -82,12 +82,14 @@ namespace DoCLite.BenchmarkController
             // read lmbench results from file 
             ArrayList results = new ArrayList();
             // read txt file
-            StreamReader FileReader = new StreamReader(path);
-            // The whole file is held in memory, because parsing addresses lines by fixed position.
-            while (!FileReader.EndOfStream)
+            using (StreamReader FileReader = new StreamReader(path))
             {
-                string inputLine = FileReader.ReadLine();
-                results.Add(inputLine);
+                // The whole file is held in memory, because parsing addresses lines by fixed position.
+                while (!FileReader.EndOfStream)
+                {
+                    string inputLine = FileReader.ReadLine();
+                    results.Add(inputLine);
+                }
             }
             int count = results.Count;
             ParseBenchmark(results);
@@ -288,7 +290,7 @@ namespace DoCLite.BenchmarkController
                 /*band_Mem_write*/
                 this.band_Mem_write = float.Parse(parts8[11]);
 
-            } catch(Exception) { }
+            } catch(Exception ex) { Console.WriteLine(ex.ToString()); throw; }
         }
     }
 }

@@ -32,6 +32,10 @@ namespace DoCLite.Controllers
                 return RedirectToAction("Index", "Login");
             else
             {
+                /* no instance checked */
+                if (InstanceId == null)
+                    return RedirectToAction("Index", "Instances");
+
                 /* stop instance */
                 if (stop != null)
                 {

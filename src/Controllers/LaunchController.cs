@@ -50,7 +50,7 @@ namespace DoCLite.Controllers
 
 
                 /* Benchmarking each instance sepearately, so create a seperate request for each instance */
-                for (int i = 0; i < InstanceId.Length; i++)
+                for (int i = 0; InstanceId != null && i < InstanceId.Length; i++)
                 {
                     var instance = InstanceId[i];
 
@@ -92,7 +92,8 @@ namespace DoCLite.Controllers
                     }
                     catch (Exception ex)
                     {
-                   
+                        Console.WriteLine(ex.ToString());
+                        throw;
                     }
                 }
                 return RedirectToAction("Index", "Instances");
@@ -118,7 +119,7 @@ namespace DoCLite.Controllers
 
             var temp = userData.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
         
-            userCommand = "#!/bin/bash -ex \n";
+            userCommand = "#!/bin/bash -e \n";
             userCommand += "exec > >(tee /var/log/user-data.log|logger -t user-data -s 2>/dev/console) 2>&1 \n";
             userCommand += "sudo wget " + ftpRootPath + "/Scripts/RunBenchmark.py -o /dev/null \n";
 
@@ -133,7 +134,7 @@ namespace DoCLite.Controllers
         private static string QuoteArgument(string value)
         {
             if (string.IsNullOrEmpty(value))
-                return value;
+                return "''";
             return "'" + value.Replace("'", "'\\''") + "'";
         }
     }

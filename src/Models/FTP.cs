@@ -45,27 +45,37 @@ namespace DoCLite.Models
             //open stream to read file 
             ftpResponse = (FtpWebResponse)ftpRequest.GetResponse();
             ftpStream = ftpResponse.GetResponseStream();
-            // FileMode.Create truncates any existing local file of the same name.
-            FileStream localFileStream = new FileStream(localFile, System.IO.FileMode.Create);
-            //buffer for read and write
-            byte[] byteBuffer = new byte[bufferSize];
-            // Reads until Read returns 0, which marks the end of the remote stream.
-            int bytesRead = ftpStream.Read(byteBuffer, 0, bufferSize);
+            FileStream localFileStream = null;
 
             try
             {
+                // FileMode.Create truncates any existing local file of the same name.
+                localFileStream = new FileStream(localFile, System.IO.FileMode.Create);
+                //buffer for read and write
+                byte[] byteBuffer = new byte[bufferSize];
+                // Reads until Read returns 0, which marks the end of the remote stream.
+                int bytesRead = ftpStream.Read(byteBuffer, 0, bufferSize);
                 while (bytesRead > 0)
                 {
                     localFileStream.Write(byteBuffer, 0, bytesRead);
                     bytesRead = ftpStream.Read(byteBuffer, 0, bufferSize);
                 }
             }
-            catch (Exception ex) { Console.WriteLine(ex.ToString()); }
-            //close streams
-            localFileStream.Close();
-            ftpStream.Close();
-            ftpResponse.Close();
-            ftpRequest = null;
+            catch (Exception)
+            {
+                // A partial local copy is removed, and the error reaches the caller, so the
+                // remote file is not deleted.
+                if (localFileStream != null) { localFileStream.Close(); File.Delete(localFile); }
+                throw;
+            }
+            finally
+            {
+                //close streams
+                if (localFileStream != null) localFileStream.Close();
+                ftpStream.Close();
+                ftpResponse.Close();
+                ftpRequest = null;
+            }
         }
 
         /* * ******  Upload File to FTP  * */
@@ -80,11 +90,11 @@ namespace DoCLite.Models
                 ftpRequest.UsePassive = true;
                 ftpRequest.KeepAlive = true;
                 ftpRequest.Method = WebRequestMethods.Ftp.UploadFile;
+                // The local file is opened first, so a missing or locked file fails before any
+                // request stream is open.
+                FileStream localFileStream = new FileStream(localFile, System.IO.FileMode.Open);
                 // open stream to send file
                 ftpStream = ftpRequest.GetRequestStream();
-                // If opening the local file fails, the request stream is left open, because the
-                // outer catch does not close it.
-                FileStream localFileStream = new FileStream(localFile, System.IO.FileMode.Open);
                 //buffer for the file stream
                 byte[] byteBuffer = new Byte[bufferSize];
                 int bytesSent = localFileStream.Read(byteBuffer, 0, bufferSize);
@@ -207,8 +217,8 @@ namespace DoCLite.Models
                 StreamReader ftpReader = new StreamReader(ftpStream);
                 /* Store the Raw Response */
                 string fileInfo = null;
-                /* Read the Full Response Stream */
-                try { fileInfo = ftpReader.ReadToEnd(); }
+                /* Read the Date/Time from the Response, whose Stream is empty */
+                try { fileInfo = ftpResponse.LastModified.ToString(); }
                 catch (Exception ex) { Console.WriteLine(ex.ToString()); }
                 /* Resource Cleanup */
                 ftpReader.Close();
@@ -246,8 +256,8 @@ namespace DoCLite.Models
                 StreamReader ftpReader = new StreamReader(ftpStream);
                 /* Store the Raw Response */
                 string fileInfo = null;
-                /* Read the Full Response Stream */
-                try { while (ftpReader.Peek() != -1) { fileInfo = ftpReader.ReadToEnd(); } }
+                /* Read the Size from the Response, whose Stream is empty */
+                try { fileInfo = ftpResponse.ContentLength.ToString(); }
                 catch (Exception ex) { Console.WriteLine(ex.ToString()); }
                 /* Resource Cleanup */
                 ftpReader.Close();
@@ -286,7 +296,7 @@ namespace DoCLite.Models
                 /* Store the Raw Response */
                 string directoryRaw = null;
                 /* Read Each Line of the Response and Append a Pipe to Each Line for Easy Parsing */
-                try { while (ftpReader.Peek() != -1) { directoryRaw += ftpReader.ReadLine() + "|"; } }
+                try { while (!ftpReader.EndOfStream) { directoryRaw += ftpReader.ReadLine() + "|"; } }
                 catch (Exception ex) { Console.WriteLine(ex.ToString()); }
                 /* Resource Cleanup */
                 ftpReader.Close();
@@ -328,7 +338,7 @@ namespace DoCLite.Models
                 /* Store the Raw Response */
                 string directoryRaw = null;
                 /* Read Each Line of the Response and Append a Pipe to Each Line for Easy Parsing */
-                try { while (ftpReader.Peek() != -1) { directoryRaw += ftpReader.ReadLine() + "|"; } }
+                try { while (!ftpReader.EndOfStream) { directoryRaw += ftpReader.ReadLine() + "|"; } }
                 catch (Exception ex) { Console.WriteLine(ex.ToString()); }
                 /* Resource Cleanup */
                 ftpReader.Close();
@@ -414,10 +424,14 @@ namespace DoCLite.Models
                         continue;
                     }
 
-                    // If download throws, the loop stops and delete is never reached, so the
-                    // remote file remains.
-                    ftpClient.download(specificPath + dirEntry, localFile);
-                    ftpClient.delete(specificPath + dirEntry);
+                    // If download throws, delete is never reached, so the remote file remains;
+                    // the error is printed and the remaining entries are still pulled.
+                    try
+                    {
+                        ftpClient.download(specificPath + dirEntry, localFile);
+                        ftpClient.delete(specificPath + dirEntry);
+                    }
+                    catch (Exception ex) { Console.WriteLine(ex.ToString()); }
                 }
             }
         }

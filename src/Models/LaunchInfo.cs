@@ -34,16 +34,15 @@ namespace DoCLite.Models
 
             // Paths for running the script from the FTP server
             string ftpFullAddress = "ftp://" + ftpUsername + ":" + ftpPassword + "@" + ftpServer;
-            userData = "#!/bin/bash -ex \r\n";
+            userData = "#!/bin/bash -e \r\n";
             // Copies all script output into a log file, the system logger and the console, so a
             // failed boot can be traced.
             userData += "exec > >(tee /var/log/user-data.log|logger -t user-data -s 2>/dev/console) 2>&1 \r\n";
             userData += "sudo wget " + ftpFullAddress + "/Scripts/RunBenchmark.py -o /dev/null \r\n";
             // VM, Memory and CPU are literal placeholder words in the script text.
             userData += "python /./RunBenchmark.py VM Memory CPU ftp://" + ftpServer + " '" + ftpUsername + ":" + ftpPassword + "' \r\n";
-            // Only literal backslash-r-backslash-n sequences are replaced; the real CRLFs added
-            // above are left as they are.
-            userData = userData.Replace("\\r\\n", System.Environment.NewLine );
+            // The script runs under bash on Linux, so the CRLFs added above become plain LFs.
+            userData = userData.Replace("\r\n", "\n");
             // radio buttons
             SelectListItem item = new SelectListItem();
             SelectListItem item1 = new SelectListItem();
