@@ -91,7 +91,6 @@ namespace DoCLite.BenchmarkController
                     results.Add(inputLine);
                 }
             }
-            int count = results.Count;
             ParseBenchmark(results);
         
         }
@@ -102,35 +101,22 @@ namespace DoCLite.BenchmarkController
         private void ParseBenchmark(ArrayList aList)
         {
 
-            // These are zero-based line indexes into the file: 18 is process latencies, 25 is int
-            // ops, 32 is 64-bit ints, 39 is floats, 46 is doubles, 53 is context switches, 60 is
-            // communication latency, 81 is communication bandwidth, 88 is memory latency, and 11
-            // is the file name line.
-            int index = 18;
-            int index2 = 25;
-            int index3 = 32;
-            int index4 = 39;
-            int index5 = 46;
-            int index6 = 53;
-            int index7 = 60;
-            int index8 = 81;
-            int index9 = 88;
-            int index10 = 11;
+            // These are zero-based line indexes into the file.
+            int processLatencyLine = 18;
+            int intOperationsLine = 25;
+            int int64OperationsLine = 32;
+            int floatOperationsLine = 39;
+            int doubleOperationsLine = 46;
+            int contextSwitchLine = 53;
+            int communicationLatencyLine = 60;
+            int communicationBandwidthLine = 81;
+            int memoryLatencyLine = 88;
+            int fileNameLine = 11;
             string sTmp = "";
             // get benchmark file name
-            index10 = 11;
-            index = 18;
-            index2 = 25;
-            index3 = 32;
-            index4 = 39;
-            index5 = 46;
-            index6 = 53;
-            index7 = 60;
-            index8 = 81;
-            index9 = 88;
             try
             {
-                sTmp = aList[index10].ToString();
+                sTmp = aList[fileNameLine].ToString();
                 // Splitting on spaces with RemoveEmptyEntries collapses the column padding, so
                 // parts[n] is the n-th word on the line.
                 string[] partsTmp = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
@@ -139,7 +125,7 @@ namespace DoCLite.BenchmarkController
                 Console.WriteLine("filename: " + fileName);
                 // On this line the first four words are row labels, so the values start at
                 // parts[4].
-                sTmp = aList[index].ToString();
+                sTmp = aList[processLatencyLine].ToString();
                 string[] parts = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 
 
@@ -168,7 +154,7 @@ namespace DoCLite.BenchmarkController
 
 
                 // PROCESS RESULTS 2 PROCESSES
-                sTmp = aList[index6].ToString();
+                sTmp = aList[contextSwitchLine].ToString();
                 // On these rows the values start at parts[3], one word earlier than on the latency
                 // rows.
                 string[] parts1 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
@@ -191,7 +177,7 @@ namespace DoCLite.BenchmarkController
                 /*process16_64k*/
                 this.process16_64k = float.Parse(parts1[9]);
                 // MEMORY LATENCIES
-                sTmp = aList[index9].ToString();
+                sTmp = aList[memoryLatencyLine].ToString();
                 string[] parts2 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 /*L1*/
                 this.L1 = float.Parse(parts2[4]);
@@ -202,7 +188,7 @@ namespace DoCLite.BenchmarkController
                 /*RandomMemory*/
                 this.RandomMemory = float.Parse(parts2[7]);
                 // INTEGER OPERATIONS  
-                sTmp = aList[index2].ToString();
+                sTmp = aList[intOperationsLine].ToString();
                 string[] parts3 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 /*intBitwise*/
                 this.intBitwise = float.Parse(parts3[3]);
@@ -215,7 +201,7 @@ namespace DoCLite.BenchmarkController
                 /*intModulus*/
                 this.intModulus = float.Parse(parts3[7]);
                 // 64-bit ints
-                sTmp = aList[index3].ToString();
+                sTmp = aList[int64OperationsLine].ToString();
                 string[] parts4 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 
                 /*int64Bitwise*/
@@ -228,7 +214,7 @@ namespace DoCLite.BenchmarkController
                 this.int64Modulus = float.Parse(parts4[6]);
 
                 //floats
-                sTmp = aList[index4].ToString();
+                sTmp = aList[floatOperationsLine].ToString();
                 string[] parts5 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 
                 /*floatAddition*/
@@ -238,7 +224,7 @@ namespace DoCLite.BenchmarkController
                 /*floatDiv*/
                 this.floatDiv = float.Parse(parts5[5]);
                 //doubles
-                sTmp = aList[index5].ToString();
+                sTmp = aList[doubleOperationsLine].ToString();
                 string[] parts6 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 /*doubleAddition*/
                 this.doubleAddition = float.Parse(parts6[3]);
@@ -250,7 +236,7 @@ namespace DoCLite.BenchmarkController
 
 
                 // communication latencies
-                sTmp = aList[index7].ToString();
+                sTmp = aList[communicationLatencyLine].ToString();
                 string[] parts7 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 /* lat_pipe*/
                 this.lat_pipe = float.Parse(parts7[4]);
@@ -268,7 +254,7 @@ namespace DoCLite.BenchmarkController
 
 
                 // communication bandwidth
-                sTmp = aList[index8].ToString();
+                sTmp = aList[communicationBandwidthLine].ToString();
                 string[] parts8 = sTmp.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 
                 /*band_Pipe*/
