@@ -357,31 +357,29 @@ namespace DoCLite.Models
 
         //Pulls the benchmark result files from the FTP server into App_Data and removes them from the server
         public static void FtpPullFromServer() {
-            string path0 = System.Web.HttpContext.Current.Server.MapPath("~");
-            // This path is computed but never read.
-            string MSSQLpath = System.Web.HttpContext.Current.Server.MapPath("/DoCLite/App_Data/Benchmarks/");
+            string applicationPath = System.Web.HttpContext.Current.Server.MapPath("~");
 
             /*************Paths on FTP SERVER ************************/
-            string path1 = "/Benchmarks/Light/LMbench/Parr/100Mb/";
-            string path2 = "/Benchmarks/Light/LMbench/Parr/500Mb/";
-            string path3 = "/Benchmarks/Light/LMbench/Parr/1000Mb/";
-            string path4 = "/Benchmarks/Light/LMbench/Seq/100Mb/";
-            string path5 = "/Benchmarks/Light/LMbench/Seq/500Mb/";
-            string path6 = "/Benchmarks/Light/LMbench/Seq/1000Mb/";
+            string pathLightParr100 = "/Benchmarks/Light/LMbench/Parr/100Mb/";
+            string pathLightParr500 = "/Benchmarks/Light/LMbench/Parr/500Mb/";
+            string pathLightParr1000 = "/Benchmarks/Light/LMbench/Parr/1000Mb/";
+            string pathLightSeq100 = "/Benchmarks/Light/LMbench/Seq/100Mb/";
+            string pathLightSeq500 = "/Benchmarks/Light/LMbench/Seq/500Mb/";
+            string pathLightSeq1000 = "/Benchmarks/Light/LMbench/Seq/1000Mb/";
             //get credentials from the server 
-            System.Configuration.Configuration rootWebConfig1 = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
-            ftpServer = "ftp://" + rootWebConfig1.AppSettings.Settings["FTPServer"].Value;
-            ftpUsername = rootWebConfig1.AppSettings.Settings["FtpUser"].Value;
-            ftpPassword = rootWebConfig1.AppSettings.Settings["FtpPassword"].Value;
+            System.Configuration.Configuration rootWebConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
+            ftpServer = "ftp://" + rootWebConfig.AppSettings.Settings["FTPServer"].Value;
+            ftpUsername = rootWebConfig.AppSettings.Settings["FtpUser"].Value;
+            ftpPassword = rootWebConfig.AppSettings.Settings["FtpPassword"].Value;
 
             //seq dir lightweight data-sets
-            pullFiles(path0, path4);
-            pullFiles(path0, path5);
-            pullFiles(path0, path6);
+            pullFiles(applicationPath, pathLightSeq100);
+            pullFiles(applicationPath, pathLightSeq500);
+            pullFiles(applicationPath, pathLightSeq1000);
             //parallel dir lightweight data-sets
-            pullFiles(path0, path1);
-            pullFiles(path0, path2);
-            pullFiles(path0, path3);
+            pullFiles(applicationPath, pathLightParr100);
+            pullFiles(applicationPath, pathLightParr500);
+            pullFiles(applicationPath, pathLightParr1000);
         }
         /// <summary>
         /// Resolves both paths fully and compares prefixes, so a name containing ".." cannot place
