@@ -27,10 +27,10 @@ namespace DoCLite.Models
             // This config value is overwritten below by the script built in code.
             userData = WebConfigurationManager.AppSettings["UserData"];
 
-            System.Configuration.Configuration rootWebConfig1 = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
-            string ftpServer = rootWebConfig1.AppSettings.Settings["FTPServer"].Value;
-            string ftpUsername = rootWebConfig1.AppSettings.Settings["FtpUser"].Value;
-            string ftpPassword = rootWebConfig1.AppSettings.Settings["FtpPassword"].Value;
+            System.Configuration.Configuration rootWebConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
+            string ftpServer = rootWebConfig.AppSettings.Settings["FTPServer"].Value;
+            string ftpUsername = rootWebConfig.AppSettings.Settings["FtpUser"].Value;
+            string ftpPassword = rootWebConfig.AppSettings.Settings["FtpPassword"].Value;
 
             // Paths for running the script from the FTP server
             string ftpFullAddress = "ftp://" + ftpUsername + ":" + ftpPassword + "@" + ftpServer;
@@ -44,34 +44,34 @@ namespace DoCLite.Models
             // The script runs under bash on Linux, so the CRLFs added above become plain LFs.
             userData = userData.Replace("\r\n", "\n");
             // radio buttons
-            SelectListItem item = new SelectListItem();
-            SelectListItem item1 = new SelectListItem();
-            SelectListItem item2 = new SelectListItem();
-            item.Text = "100 Mb";
-            item.Value = "100";
-            item1.Text = "500 Mb";
-            item1.Value = "500";
-            item2.Text = "1000 Mb";
-            item2.Value = "1000";
+            SelectListItem item100Mb = new SelectListItem();
+            SelectListItem item500Mb = new SelectListItem();
+            SelectListItem item1000Mb = new SelectListItem();
+            item100Mb.Text = "100 Mb";
+            item100Mb.Value = "100";
+            item500Mb.Text = "500 Mb";
+            item500Mb.Value = "500";
+            item1000Mb.Text = "1000 Mb";
+            item1000Mb.Value = "1000";
             // If the config value matches none of the options, no item is preselected.
-            if (memory.Equals("100")) { item.Selected = true; }
-            else if (memory.Equals("500")) { item1.Selected = true; }
-            else if (memory.Equals("1000")) { item2.Selected = true; }
-            lstMemory.Add(item);
-            lstMemory.Add(item1);
-            lstMemory.Add(item2);
+            if (memory.Equals("100")) { item100Mb.Selected = true; }
+            else if (memory.Equals("500")) { item500Mb.Selected = true; }
+            else if (memory.Equals("1000")) { item1000Mb.Selected = true; }
+            lstMemory.Add(item100Mb);
+            lstMemory.Add(item500Mb);
+            lstMemory.Add(item1000Mb);
 
-            SelectListItem item3 = new SelectListItem();
-            SelectListItem item4 = new SelectListItem();
-            item3.Text = "One Core";
-            item3.Value = "One";
-            item4.Text = "All Cores";
-            item4.Value = "All";
+            SelectListItem itemOneCore = new SelectListItem();
+            SelectListItem itemAllCores = new SelectListItem();
+            itemOneCore.Text = "One Core";
+            itemOneCore.Value = "One";
+            itemAllCores.Text = "All Cores";
+            itemAllCores.Value = "All";
             // Throws if the Cpu setting is missing, because Equals is called on null.
-            if (cpu.Equals("One")) { item3.Selected = true; }
-            else if (cpu.Equals("All")) { item4.Selected = true; }
-            lstCpu.Add(item3);
-            lstCpu.Add(item4);
+            if (cpu.Equals("One")) { itemOneCore.Selected = true; }
+            else if (cpu.Equals("All")) { itemAllCores.Selected = true; }
+            lstCpu.Add(itemOneCore);
+            lstCpu.Add(itemAllCores);
 
 
         }
@@ -88,8 +88,8 @@ namespace DoCLite.Models
             instance.Memory = Utility.GiBtoMb(instance.Memory);
             //we want the processors to be labeled 0 - (n-1) 
             int cores = int.Parse(instance.vCPU);
-            int LastCore = cores - 1;
-            instance.vCPU = "0-" + LastCore.ToString();
+            int lastCore = cores - 1;
+            instance.vCPU = "0-" + lastCore.ToString();
             return instance;
         }
     }

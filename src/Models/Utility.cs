@@ -35,10 +35,10 @@ namespace DoCLite.Models
         /// </summary>
         public static AWSCredentials getCredentials()
         {
-            System.Configuration.Configuration rootWebConfig1 =
+            System.Configuration.Configuration rootWebConfig =
         System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~/Web.config");
-            string accessKey = rootWebConfig1.AppSettings.Settings["AccessKey"].Value;
-            string secretKey = rootWebConfig1.AppSettings.Settings["SecretKey"].Value;
+            string accessKey = rootWebConfig.AppSettings.Settings["AccessKey"].Value;
+            string secretKey = rootWebConfig.AppSettings.Settings["SecretKey"].Value;
             AWSCredentials credentials = new BasicAWSCredentials(accessKey, secretKey);
             return credentials;
 
