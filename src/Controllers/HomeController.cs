@@ -48,21 +48,19 @@ namespace DoCLite.Controllers
                     AmazonEC2Monitor.sequential = seq;
                     AmazonEC2Monitor.benchMem = int.Parse(benchmarkMem);
 
-                    int memoryReq = memory, cpu = processor, comp = computation, stor = storage;
-
                     /* lightweight or hybrid benchmark ranking */
                  
                     if (Hybrid == null)
                     {
                         AmazonEC2Monitor.hybrid = false;
                         var  bench = new LightWeightBenchmark();
-                         return View("PerformanceRank", bench.getRankings(monitor, seq, int.Parse(benchmarkMem), memoryReq, cpu, comp, stor));
+                         return View("PerformanceRank", bench.getRankings(monitor, seq, int.Parse(benchmarkMem), memory, processor, computation, storage));
                     }
                     else
                     {
                         AmazonEC2Monitor.hybrid = true;
                         var bench = new HybridBenchmark();
-                        return View("PerformanceRank", bench.getRankings(monitor, seq, int.Parse(benchmarkMem), memoryReq, cpu, comp, stor));
+                        return View("PerformanceRank", bench.getRankings(monitor, seq, int.Parse(benchmarkMem), memory, processor, computation, storage));
                     }
                 }
                 return RedirectToAction("Index", "Home");

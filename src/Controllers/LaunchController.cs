@@ -67,7 +67,7 @@ namespace DoCLite.Controllers
 
 
                     /* Pass other instance parameters for launching */
-                    launchRequest.InstanceType = InstanceId[i];
+                    launchRequest.InstanceType = instance;
                     launchRequest.MinCount = 1;
                     launchRequest.MaxCount = 1;
                     launchRequest.KeyName = keyName;
@@ -80,15 +80,13 @@ namespace DoCLite.Controllers
                         vCPU = vmInstance.vCPU;
                     else
                         vCPU = "0";
-                    userDataEncoded = Models.Utility.EncodeToBase64(string.Format(UserCommand(instance, Memory, vCPU, launchInfo.userData), new object[] { }));
+                    userDataEncoded = Models.Utility.EncodeToBase64(string.Format(UserCommand(instance, Memory, vCPU, launchInfo.userData)));
                     launchRequest.UserData = userDataEncoded;
                    
 
                     try
                     {
-                        var launchResponse = ec2client.RunInstances(launchRequest);
-                        var StatusCode = launchResponse.HttpStatusCode;
-                        var requestid = StatusCode.ToString();
+                        ec2client.RunInstances(launchRequest);
                     }
                     catch (Exception ex)
                     {
@@ -117,8 +115,6 @@ namespace DoCLite.Controllers
          
             string userCommand="";
 
-            var temp = userData.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-        
             userCommand = "#!/bin/bash -e \n";
             userCommand += "exec > >(tee /var/log/user-data.log|logger -t user-data -s 2>/dev/console) 2>&1 \n";
             userCommand += "sudo wget " + ftpRootPath + "/Scripts/RunBenchmark.py -o /dev/null \n";
@@ -126,7 +122,7 @@ namespace DoCLite.Controllers
             /* Script takes 5 command line arguments to login to ftp location and personalise the result files based on instance type and instance cpu and memory*/
             userCommand += "python /./RunBenchmark.py " + QuoteArgument(instance) + " " + QuoteArgument(memory) + " " + QuoteArgument(cpu) + " ftp://" + ftpServer + " '" + ftpUsername + ":" + ftpPassword + "' \n";
             
-            return userCommand.ToString();
+            return userCommand;
 
         }
 

@@ -34,9 +34,6 @@ namespace DoCLite.Models
         /* Restart method for aws ec2 instances*/
         public override void Restart(string[] InstanceId)
         {
-            var rebootRequest = new RebootInstancesRequest();
-            rebootRequest.InstanceIds = InstanceId.ToList();
-
             var startRequest = new StartInstancesRequest(InstanceId.ToList());
             ec2Client.StartInstances(startRequest);
         }
