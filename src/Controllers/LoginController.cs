@@ -37,10 +37,10 @@ namespace DoCLite.Controllers
         private bool ValidateLogOn(string userName, string password)
         {
             if (String.IsNullOrEmpty(userName))
-                ModelState.AddModelError("ftpUsername", "User name required");
+                ModelState.AddModelError("username", "User name required");
 
             if (String.IsNullOrEmpty(password))
-                ModelState.AddModelError("ftpPassword", "Password required");
+                ModelState.AddModelError("password", "Password required");
 
             if (ModelState.IsValid && !FormsAuthentication.Authenticate(userName, password))
                 ModelState.AddModelError("_FORM", "Wrong user name or ftpPassword");
