@@ -39,11 +39,10 @@ namespace DoCLite.BenchmarkController
             {
                 // Matches on vmType; a type with no lightweight counterpart keeps only its own
                 // score.
-                var lightWeightEquivalent = (AmazonVm)this.lightweightBenchmark.virtualMachines.FirstOrDefault(s => s.vmType.Equals(historicVirtualMachine.vmType));
+                var lightWeightEquivalent = this.lightweightBenchmark.virtualMachines.FirstOrDefault(s => s.vmType.Equals(historicVirtualMachine.vmType));
                 if (lightWeightEquivalent != null)
                 {
-                    var ceof = (float)lightWeightEquivalent.totalAttributes;
-                    historicVirtualMachine.totalAttributes += ceof;
+                    historicVirtualMachine.totalAttributes += lightWeightEquivalent.totalAttributes;
                 }
             }
         }

@@ -133,29 +133,29 @@ namespace DoCLite.BenchmarkController
                     // score. Latency below is negated because lower latency should raise it. For
                     // example, with weight 2, a bandwidth of 0.8 gives +1.6 and a latency of 0.8
                     // gives -1.6.
-                    float a = val;
+                    float weight = val;
 
                     // BANDWIDTH
-                    s.results.band_Pipe = s.results.band_Pipe * a;
-                    s.results.band_AF_Unix = s.results.band_AF_Unix * a;
-                    s.results.band_TCP = s.results.band_TCP * a;
-                    s.results.band_FileReRead = s.results.band_FileReRead * a;
-                    s.results.band_MemoryReRead = s.results.band_MemoryReRead * a;
-                    s.results.band_BcopyLibc = s.results.band_BcopyLibc * a;
-                    s.results.band_BcopyHand = s.results.band_BcopyHand * a;
-                    s.results.band_Mem_read = s.results.band_Mem_read * a;
-                    s.results.band_Mem_write = s.results.band_Mem_write * a;
+                    s.results.band_Pipe = s.results.band_Pipe * weight;
+                    s.results.band_AF_Unix = s.results.band_AF_Unix * weight;
+                    s.results.band_TCP = s.results.band_TCP * weight;
+                    s.results.band_FileReRead = s.results.band_FileReRead * weight;
+                    s.results.band_MemoryReRead = s.results.band_MemoryReRead * weight;
+                    s.results.band_BcopyLibc = s.results.band_BcopyLibc * weight;
+                    s.results.band_BcopyHand = s.results.band_BcopyHand * weight;
+                    s.results.band_Mem_read = s.results.band_Mem_read * weight;
+                    s.results.band_Mem_write = s.results.band_Mem_write * weight;
 
                     // The sign flips here, so every assignment after this line treats a larger
                     // value as worse.
-                    a = -val;
+                    weight = -val;
 
                     // LATENCY
-                    s.results.lat_pipe = s.results.lat_pipe * a;
-                    s.results.lat_AF_Unix = s.results.lat_AF_Unix * a;
-                    s.results.lat_UDP = s.results.lat_UDP * a;
-                    s.results.lat_TCP = s.results.lat_TCP * a;
-                    s.results.lat_TCPConnect = s.results.lat_TCPConnect * a;
+                    s.results.lat_pipe = s.results.lat_pipe * weight;
+                    s.results.lat_AF_Unix = s.results.lat_AF_Unix * weight;
+                    s.results.lat_UDP = s.results.lat_UDP * weight;
+                    s.results.lat_TCP = s.results.lat_TCP * weight;
+                    s.results.lat_TCPConnect = s.results.lat_TCPConnect * weight;
                 }
             }
         }

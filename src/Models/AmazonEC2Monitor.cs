@@ -129,10 +129,10 @@ namespace DoCLite.Models
             /* Loading all file names from associate path */
             string[] filePaths = Directory.GetFiles(applicationPath + specificFolder, "*.*", SearchOption.TopDirectoryOnly);
 
-            foreach (string t in filePaths)
+            foreach (string filePath in filePaths)
             {
 
-                string fileName = Path.GetFileName(t).Replace(".txt", "");
+                string fileName = Path.GetFileName(filePath).Replace(".txt", "");
 
                 NewInstance searchResult = newInstances.Find(x => x.InstanceType.Equals(fileName));
                 if (searchResult != null)
@@ -140,78 +140,78 @@ namespace DoCLite.Models
                     if (specificFolder.Equals(pathLightSeq100))
                     {
                         searchResult.seq100Mb = true;
-                        searchResult.seq100MbPath = t;
+                        searchResult.seq100MbPath = filePath;
                     }
                     else if (specificFolder.Equals(pathLightSeq500))
                     {
                         searchResult.seq500Mb = true;
-                        searchResult.seq500MbPath = t;
+                        searchResult.seq500MbPath = filePath;
                     }
                     else if (specificFolder.Equals(pathLightSeq1000))
                     {
                         searchResult.seq1000Mb = true;
-                        searchResult.seq1000MbPath = t;
+                        searchResult.seq1000MbPath = filePath;
                     }
                     else if (specificFolder.Equals(pathLightParr100))
                     {
                         searchResult.parr100Mb = true;
-                        searchResult.parr100MbPath = t;
+                        searchResult.parr100MbPath = filePath;
                     }
                     else if (specificFolder.Equals(pathLightParr500))
                     {
                         searchResult.parr500Mb = true;
-                        searchResult.parr500MbPath = t;
+                        searchResult.parr500MbPath = filePath;
                     }
                     else if (specificFolder.Equals(pathLightParr1000))
                     {
                         searchResult.parr1000Mb = true;
-                        searchResult.parr1000MbPath = t;
+                        searchResult.parr1000MbPath = filePath;
                     }
                     else if (specificFolder.Equals(pathHeavy))
                     {
                         searchResult.heavyweight = true;
-                        searchResult.heavyPath = t;
+                        searchResult.heavyPath = filePath;
                     }
                 }
                 else
                 {
-                    OldInstance searchResult1 = oldInstances.Find(x => x.InstanceType.Equals(fileName));
-                    if (searchResult1 != null)
+                    OldInstance oldSearchResult = oldInstances.Find(x => x.InstanceType.Equals(fileName));
+                    if (oldSearchResult != null)
                     {
                         if (specificFolder.Equals(pathLightSeq100))
                         {
-                            searchResult1.seq100Mb = true;
-                            searchResult1.seq100MbPath = t;
+                            oldSearchResult.seq100Mb = true;
+                            oldSearchResult.seq100MbPath = filePath;
                         }
                         else if (specificFolder.Equals(pathLightSeq500))
                         {
-                            searchResult1.seq500Mb = true;
-                            searchResult1.seq500MbPath = t;
+                            oldSearchResult.seq500Mb = true;
+                            oldSearchResult.seq500MbPath = filePath;
                         }
                         else if (specificFolder.Equals(pathLightSeq1000))
                         {
-                            searchResult1.seq1000Mb = true;
-                            searchResult1.seq1000MbPath = t;
+                            oldSearchResult.seq1000Mb = true;
+                            oldSearchResult.seq1000MbPath = filePath;
                         }
                         else if (specificFolder.Equals(pathLightParr100))
                         {
-                            searchResult1.parr100Mb = true;
-                            searchResult1.parr100MbPath = t;
+                            oldSearchResult.parr100Mb = true;
+                            oldSearchResult.parr100MbPath = filePath;
                         }
                         else if (specificFolder.Equals(pathLightParr500))
                         {
-                            searchResult1.parr500Mb = true;
-                            searchResult1.parr500MbPath = t;
+                            oldSearchResult.parr500Mb = true;
+                            oldSearchResult.parr500MbPath = filePath;
                         }
                         else if (specificFolder.Equals(pathLightParr1000))
                         {
-                            searchResult1.parr1000Mb = true;
-                            searchResult1.parr1000MbPath = t;
+                            oldSearchResult.parr1000Mb = true;
+                            oldSearchResult.parr1000MbPath = filePath;
                         }
                         else if (specificFolder.Equals(pathHeavy))
                         {
-                            searchResult1.heavyweight = true;
-                            searchResult1.heavyPath = t;
+                            oldSearchResult.heavyweight = true;
+                            oldSearchResult.heavyPath = filePath;
                         }
                     }
                 }
