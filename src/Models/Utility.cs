@@ -23,12 +23,12 @@ namespace DoCLite.Models
         /// </summary>
         public static string GiBtoMb(string val)
         {
-            Decimal val2 = Decimal.Parse(val);
+            Decimal gigabytes = Decimal.Parse(val);
             Decimal multiplier = new Decimal(1000);
-            Decimal result = (val2 * multiplier * multiplier * multiplier);
-            Decimal mult2 = new Decimal(1024);
-            Decimal result2 = result / (mult2*mult2);
-            return (int.Parse(Math.Ceiling(result2).ToString())).ToString();
+            Decimal bytes = (gigabytes * multiplier * multiplier * multiplier);
+            Decimal binaryMultiplier = new Decimal(1024);
+            Decimal mebibytes = bytes / (binaryMultiplier*binaryMultiplier);
+            return (int.Parse(Math.Ceiling(mebibytes).ToString())).ToString();
         }
         /// <summary>
         /// Reads the keys from the root Web.config on every call; a missing key throws.
